@@ -150,9 +150,9 @@ namespace FAFWUpdateTool
                 locale = "en";
             }
 
-            // The UI culture must be set before this point so that StartForm and StringManager
+            // The UI culture must be set before this point so that MainForm and StringManager
             // pick up the chosen language.
-            StartForm form = new StartForm(locale);
+            MainForm form = new MainForm(locale);
             form.Text = StringManager.GetMessage("ID_APPNAME_FA");
 
             string resourceAddress = typeof(Program).Namespace + ".a_64.ico";

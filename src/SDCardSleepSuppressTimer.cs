@@ -222,7 +222,7 @@ namespace FAFWUpdateTool
         public void Stop()
         {
             Console.WriteLine();
-            Console.WriteLine("[{0}] -- start {1}ms --", GetType().Name + ":" + System.Reflection.MethodBase.GetCurrentMethod().Name, stopwatch.ElapsedMilliseconds);
+            Console.WriteLine("[{0}] -- start {1}ms --", GetType().Name + ":" + System.Reflection.MethodBase.GetCurrentMethod().Name, (stopwatch == null) ? 0 : stopwatch.ElapsedMilliseconds);
 
             // Stop waits in 500 ms steps until any callback in progress has closed its handle, so
             // the timer is not disposed mid-read.

@@ -1,0 +1,81 @@
+using System;
+
+namespace FAFWUpdateTool
+{
+    partial class SDCardInOutForm2
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        private System.Windows.Forms.Label lb_Message;
+        private System.Windows.Forms.Button bt_OK;
+        private System.Windows.Forms.Button bt_Cancel;
+        private System.Windows.Forms.Timer CardTimer;    // カード監視タイマー
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows フォーム デザイナーで生成されたコード
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.lb_Message = new System.Windows.Forms.Label();
+            this.bt_OK = new System.Windows.Forms.Button();
+            this.bt_Cancel = new System.Windows.Forms.Button();
+            this.CardTimer = new System.Windows.Forms.Timer(this.components);
+            this.SuspendLayout();
+            // 
+            // lb_Message
+            // 
+            this.lb_Message.Location = new System.Drawing.Point(12, 12);
+            this.lb_Message.Name = "lb_Message";
+            this.lb_Message.Size = new System.Drawing.Size(376, 80);
+            // 
+            // bt_OK
+            // 
+            this.bt_OK.Location = new System.Drawing.Point(212, 100);
+            this.bt_OK.Name = "bt_OK";
+            this.bt_OK.Size = new System.Drawing.Size(85, 28);
+            this.bt_OK.TabIndex = 0;
+            this.bt_OK.UseVisualStyleBackColor = true;
+            this.bt_OK.Click += new System.EventHandler(this.bt_OK_Click);
+            // 
+            // bt_Cancel
+            // 
+            this.bt_Cancel.Location = new System.Drawing.Point(303, 100);
+            this.bt_Cancel.Name = "bt_Cancel";
+            this.bt_Cancel.Size = new System.Drawing.Size(85, 28);
+            this.bt_Cancel.TabIndex = 1;
+            this.bt_Cancel.UseVisualStyleBackColor = true;
+            this.bt_Cancel.Click += new System.EventHandler(this.bt_Cancel_Click);
+            // 
+            // CardTimer
+            // 
+            this.CardTimer.Enabled = true;
+            this.CardTimer.Interval = 500;
+            this.CardTimer.Tick += new System.EventHandler(this.CardTimer_Tick);
+            // 
+            // SDCardInOutForm2
+            // 
+            this.ClientSize = new System.Drawing.Size(400, 140);
+            this.BackColor = System.Drawing.Color.AliceBlue;
+            this.Controls.Add(this.lb_Message);
+            this.Controls.Add(this.bt_OK);
+            this.Controls.Add(this.bt_Cancel);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.MinimizeBox = false;
+            this.Name = "SDCardInOutForm2";
+            this.ShowInTaskbar = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+            this.ResumeLayout(false);
+
+        }
+        #endregion
+    }
+}
