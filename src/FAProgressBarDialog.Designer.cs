@@ -40,12 +40,13 @@ namespace FAFWUpdateTool
             // 
             // FAProgressBarDialog
             // 
-            this.ClientSize = new System.Drawing.Size(400, 110);
             this.BackColor = System.Drawing.Color.AliceBlue;
             this.ControlBox = false;
             this.Controls.Add(this.lb_Message);
             this.Controls.Add(this.progressBar1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.Text = "FAProgressBarDialog";
+            this.ClientSize = new System.Drawing.Size(400, 110);
             this.Name = "FAProgressBarDialog";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;

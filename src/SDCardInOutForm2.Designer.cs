@@ -63,12 +63,12 @@ namespace FAFWUpdateTool
             // 
             // SDCardInOutForm2
             // 
-            this.ClientSize = new System.Drawing.Size(400, 140);
             this.BackColor = System.Drawing.Color.AliceBlue;
             this.Controls.Add(this.lb_Message);
             this.Controls.Add(this.bt_OK);
             this.Controls.Add(this.bt_Cancel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.ClientSize = new System.Drawing.Size(400, 140);
             this.MinimizeBox = false;
             this.Name = "SDCardInOutForm2";
             this.ShowInTaskbar = false;

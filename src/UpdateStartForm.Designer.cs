@@ -64,13 +64,13 @@ namespace FAFWUpdateTool
             // 
             // UpdateStartForm
             // 
-            this.ClientSize = new System.Drawing.Size(400, 150);
             this.BackColor = System.Drawing.Color.AliceBlue;
             this.Controls.Add(this.pictureBox1);
             this.Controls.Add(this.lb_Message);
             this.Controls.Add(this.bt_OK);
             this.Controls.Add(this.bt_Cancel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.ClientSize = new System.Drawing.Size(400, 150);
             this.MinimizeBox = false;
             this.Name = "UpdateStartForm";
             this.ShowInTaskbar = false;
