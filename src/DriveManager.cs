@@ -85,7 +85,7 @@ namespace FAFWUpdateTool
             return CardStatus.CARD_WRITABLE;
         }
 
-        // カードに書き込むファイル(埋め込みリソース)の合計サイズ以上の空きがあるか
+        // 埋め込んだファイル(カードに書き込むファイルを含む)の合計サイズ以上の空きがあるか
         public bool isEnoughFreeSpace(string drive)
         {
             Assembly assembly = Assembly.GetExecutingAssembly();

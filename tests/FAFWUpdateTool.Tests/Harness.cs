@@ -20,6 +20,7 @@ namespace FAFWUpdateTool.Tests
         public int Prompts;
         public string ConfirmWith = "bt_OK";   // "bt_OK", "bt_Cancel" or null to close the window
         public int CancelAtPrompt;
+        public Action<int> BeforeInsert = prompt => { };
 
         private readonly Timer timer = new Timer { Interval = 100 };
         private readonly HashSet<Form> answered = new HashSet<Form>();
@@ -137,6 +138,7 @@ namespace FAFWUpdateTool.Tests
                     else
                     {
                         answered.Add(dlg);
+                        BeforeInsert(Prompts);
                         CardCmd("insert");
                         ((Button)Find(dlg, "bt_OK")).PerformClick();
                     }

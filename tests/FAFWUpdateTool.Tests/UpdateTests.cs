@@ -32,6 +32,31 @@ namespace FAFWUpdateTool.Tests
         }
 
         [Fact]
+        public void CardNotYetAtNewVersionIsAskedForFourthReinsertion()
+        {
+            using (var h = new Harness(OldCard))
+            {
+                string card = h.Card.TrimEnd('/');
+                h.BeforeInsert = prompt =>
+                {
+                    if (prompt < 4)
+                    {
+                        File.Delete(card + ".removed/fwupdate.fbn");    // the card does not take the image yet
+                    }
+                    else
+                    {
+                        File.WriteAllText(card + ".firmware", "F15DBW3BW4.00.04\n");
+                    }
+                };
+                h.Update(h.Card);
+
+                Assert.Equal(4, h.Prompts);
+                Assert.Equal(Harness.Msg("ID_FWUPDATE_END"), h["lb_FormatMsg"].Text);
+                Assert.Equal(Harness.Msg("ID_OK"), h["bt_Update"].Text);
+            }
+        }
+
+        [Fact]
         public void CancelAtFirstReinsertionRemovesPlacedFilesAndResetsConfig()
         {
             using (var h = new Harness(OldCard))
