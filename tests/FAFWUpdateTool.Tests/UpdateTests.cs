@@ -147,6 +147,20 @@ namespace FAFWUpdateTool.Tests
             }
         }
 
+        [Fact]
+        public void PlainCardIsNotAWifiCardAfterThreeReinsertionsAndLeftEmpty()
+        {
+            using (var h = new Harness(null))
+            {
+                Directory.CreateDirectory(h.Card);
+                h.Update(h.Card);
+
+                Assert.Equal(3, h.Prompts);
+                Assert.Equal(new[] { Harness.Msg("ID_VERCHECK_NOFA_FA") }, h.Alerts);
+                Assert.False(Directory.Exists(h.File("SD_WLAN")));
+            }
+        }
+
         private static string Resource(string name)
         {
             using (var reader = new StreamReader(typeof(MainForm).Assembly.GetManifestResourceStream("FAFWUpdateTool." + name)))
