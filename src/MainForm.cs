@@ -473,6 +473,9 @@ namespace FAFWUpdateTool
 
                     /// 書き込みファイルストリーム
                     var st2 = new System.IO.FileStream(strFilePath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
+                    // OpenOrCreate keeps an existing file's length, and FileMode.Create fails on a
+                    // hidden file, so the old content is cut off here.
+                    st2.SetLength(0);
                     int intCnt;
                     /// 内容をコピーする
                     while ((intCnt = strm.ReadByte()) != -1)
@@ -521,6 +524,8 @@ namespace FAFWUpdateTool
 
                     /// 書き込みファイルストリーム
                     var st3 = new System.IO.FileStream(strFilePath3, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
+                    // An image left by an earlier run stays after FileDelete mode 1, so it is cut off.
+                    st3.SetLength(0);
                     int intCnt3;
                     /// 内容をコピーする
                     while ((intCnt3 = strm2.ReadByte()) != -1)
@@ -538,6 +543,10 @@ namespace FAFWUpdateTool
                         // 書き込みエラーメッセージ表示
                         string messageText2 = GetFileWriteErrorMessage(ar_Drv);
                         AlertMessage(SelectLang, messageText2, BUTTON_OK, ICON_EXCLAMATION);
+                        cb_Drive.Enabled = true;
+                        lb_DriveSel.Enabled = true;
+                        bt_Update.Enabled = true;
+                        return;
                     }
                 }
                 // ******************************************************************************************
@@ -1215,13 +1224,12 @@ namespace FAFWUpdateTool
                         }
 
                         /// 書き込みファイルストリーム
-                        var st = new System.IO.FileStream(filepath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
-
-                        /// 内容をコピーする
-                        while ((intCnt = strm.ReadByte()) != -1)
-                            st.WriteByte((byte)intCnt);
-
-                        st.Close();
+                        using (var st = new System.IO.FileStream(filepath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write))
+                        {
+                            /// 内容をコピーする
+                            while ((intCnt = strm.ReadByte()) != -1)
+                                st.WriteByte((byte)intCnt);
+                        }
                         strm.Close();
 
                         // The bar moves one step per copied file, against FA_FILECOPY_NUM (25) as

@@ -48,7 +48,8 @@ namespace FAFWUpdateTool
         private long progressMillseconds = 0;
 
         IntPtr handle2 = (IntPtr)0;
-        private bool runningReadProcess = false;
+        private volatile bool runningReadProcess = false;
+        private readonly object m_Lock = new object();
         private System.Threading.Timer m_Timer;
 
         private const long DUE_TIME = 0;   // msec (start time)
@@ -69,13 +70,17 @@ namespace FAFWUpdateTool
             Console.WriteLine("[{0}] -- start {1}ms --", GetType().Name + ":" + System.Reflection.MethodBase.GetCurrentMethod().Name, elapsedMilliseconds1);
 
             // The timer is one-shot and only re-armed at the end, so this flag mainly lets Stop
-            // wait for a read in progress.
-            if (runningReadProcess)
+            // wait for a read in progress. Stop leaves it set, so a callback that starts after
+            // Stop does nothing.
+            lock (m_Lock)
             {
-                return;
-            }
+                if (runningReadProcess)
+                {
+                    return;
+                }
 
-            runningReadProcess = true;
+                runningReadProcess = true;
+            }
 
             try
             {
@@ -85,13 +90,14 @@ namespace FAFWUpdateTool
                 string sdDrvPath = String.Format(@"\\.\{0}:", _sdDrvLtr);
                 // The \\.\X: path opens the volume itself, not a file, so this needs administrator
                 // rights.
-                handle2 = CreateFile(sdDrvPath, GENERIC_READ | GENERIC_WRITE, FILE_SHARE_READ | FILE_SHARE_WRITE, 0, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL, 0);
+                handle2 = CreateFile(sdDrvPath, GENERIC_READ, FILE_SHARE_READ | FILE_SHARE_WRITE, 0, OPEN_EXISTING, FILE_ATTRIBUTE_NORMAL, 0);
 
-                // CreateFile reports failure as INVALID_HANDLE_VALUE (-1), not zero, so a failed
-                // open passes this check and fails later at SetFilePointerEx.
-                if (handle2 == IntPtr.Zero)
+                // CreateFile reports failure as INVALID_HANDLE_VALUE (-1), which is not a handle
+                // to close.
+                if (handle2 == IntPtr.Zero || handle2 == (IntPtr)(-1))
                 {
-                    throw new Exception("handle2 == IntPtr.Zero");
+                    handle2 = IntPtr.Zero;
+                    throw new Exception("handle2 == INVALID_HANDLE_VALUE");
                 }
 
 
@@ -225,11 +231,16 @@ namespace FAFWUpdateTool
             Console.WriteLine("[{0}] -- start {1}ms --", GetType().Name + ":" + System.Reflection.MethodBase.GetCurrentMethod().Name, (stopwatch == null) ? 0 : stopwatch.ElapsedMilliseconds);
 
             // Stop waits in 500 ms steps until any callback in progress has closed its handle, so
-            // the timer is not disposed mid-read.
-            while(runningReadProcess)
+            // the timer is not disposed mid-read. It then keeps the flag set, so no callback
+            // starts a read after this.
+            lock (m_Lock)
             {
-                Console.WriteLine("  Read process is running ({0}ms).", stopwatch.ElapsedMilliseconds);
-                System.Threading.Thread.Sleep(500);
+                while(runningReadProcess)
+                {
+                    Console.WriteLine("  Read process is running ({0}ms).", stopwatch.ElapsedMilliseconds);
+                    System.Threading.Thread.Sleep(500);
+                }
+                runningReadProcess = true;
             }
 
             if (handle2 != IntPtr.Zero)

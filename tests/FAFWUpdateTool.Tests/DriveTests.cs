@@ -34,16 +34,7 @@ namespace FAFWUpdateTool.Tests
                 h.Update("");
                 h.Update(card + ".gone/");
                 h.Update("card/");
-                Harness.Run("mount", "--bind", card, card);
-                Harness.Run("mount", "-o", "remount,ro,bind", card);
-                try
-                {
-                    h.Update(h.Card);
-                }
-                finally
-                {
-                    Harness.Run("umount", card);
-                }
+                Harness.ReadOnly(card, () => h.Update(h.Card));
                 // A full card: a small file system filled up.
                 Harness.Run("bash", "-c", "\"truncate -s 1M " + card + ".img && mkfs.ext2 -q -F " + card + ".img && mount -o loop " + card + ".img " + card + "\"");
                 try

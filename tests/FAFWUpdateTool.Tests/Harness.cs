@@ -84,6 +84,22 @@ namespace FAFWUpdateTool.Tests
             Assert.Equal(0, p.ExitCode);
         }
 
+        // Mounts a file or folder read-only over itself while the action runs; root ignores the
+        // read-only attribute.
+        public static void ReadOnly(string path, Action action)
+        {
+            Run("mount", "--bind", path, path);
+            Run("mount", "-o", "remount,ro,bind", path);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Run("umount", path);
+            }
+        }
+
         private static string Stub
         {
             get

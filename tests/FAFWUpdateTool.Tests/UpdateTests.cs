@@ -15,12 +15,23 @@ namespace FAFWUpdateTool.Tests
         {
             using (var h = new Harness(OldCard))
             {
+                // A longer image left at the root by an earlier, aborted run.
+                File.WriteAllText(h.File("fwupdate.fbn"), Resource("fwupdate.fbn") + "VERSION=F15DBW3BW4.00.02\r\n");
+                string image = null;
+                h.BeforeInsert = prompt =>
+                {
+                    if (prompt == 2)
+                    {
+                        image = File.ReadAllText(h.Card.TrimEnd('/') + ".removed/fwupdate.fbn");
+                    }
+                };
                 h.Update(h.Card);
 
                 Assert.Equal(new[] { Harness.Msg("ID_FARMWARE_UPDATE_MESSAGE") }, h.Alerts);
                 Assert.Equal(3, h.Prompts);
                 Assert.Equal(Harness.Msg("ID_FWUPDATE_END"), h["lb_FormatMsg"].Text);
                 Assert.Equal(Harness.Msg("ID_OK"), h["bt_Update"].Text);
+                Assert.Equal(Resource("fwupdate.fbn"), image);
                 string config = File.ReadAllText(h.File("SD_WLAN/CONFIG"));
                 Assert.Contains("VERSION=F15DBW3BW4.00.04\r\n", config);
                 Assert.DoesNotContain("COMMAND=update", config);
@@ -28,6 +39,22 @@ namespace FAFWUpdateTool.Tests
 
                 h.Update(h.Card);
                 Assert.True(h.Form.IsDisposed);
+            }
+        }
+
+        [Fact]
+        public void FailedWriteOfUpdateFilesStopsBeforeSecondReinsertion()
+        {
+            using (var h = new Harness(OldCard))
+            {
+                // A read-only image left at the root by an earlier run.
+                string image = h.File("fwupdate.fbn");
+                File.WriteAllText(image, "VERSION=" + OldCard + "\r\n");
+                Harness.ReadOnly(image, () => h.Update(h.Card));
+
+                Assert.Equal(1, h.Prompts);
+                Assert.Equal(new[] { Harness.Msg("ID_FARMWARE_UPDATE_MESSAGE"), Harness.Msg("ID_FAILURE_FILE_WITE") }, h.Alerts);
+                Assert.True(h["bt_Update"].Enabled && h["cb_Drive"].Enabled);
             }
         }
 
