@@ -17,9 +17,9 @@ namespace FAFWUpdateTool
             CARD_REMOVED,           // カードが抜かれた
         }
 
-        private const uint DRV_FOUND = 0;
+        public const uint DRV_FOUND = 0;
         private const uint DRV_ERROR = 1;
-        private const uint DRV_NOTHING = 10;
+        public const uint DRV_NOTHING = 10;
 
         private static DriveManager m_instance = new DriveManager();
 

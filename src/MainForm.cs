@@ -172,15 +172,15 @@ namespace FAFWUpdateTool
         {
             // Driveのパスをcb_DriveにSDカードのパスを登録する。
             uint ret;
-            // A result of 0 refreshes the list and 10 clears it; any other value keeps the
+            // DRV_FOUND refreshes the list and DRV_NOTHING clears it; any other value keeps the
             // previous entries.
             ret = m_chkDrv.init();
-            if (ret == 0)
+            if (ret == DriveManager.DRV_FOUND)
             {
                 cb_Drive.Items.Clear();
                 cb_Drive.Items.AddRange(m_chkDrv.m_sdDrives.ToArray());
             }
-            else if (ret == 10)
+            else if (ret == DriveManager.DRV_NOTHING)
             {
                 cb_Drive.Items.Clear();
             }
@@ -368,10 +368,10 @@ namespace FAFWUpdateTool
                         Console.WriteLine("UPDATE_CANCEL");
 
                         Console.WriteLine("FileDelete() - Start -");
-                        // Rollback runs only when CheckDrvEnable returns the enum's 0 value. Mode
-                        // 0 removes every file this tool placed, fwupdate.fbn included, and
-                        // rewrites CONFIG from CONFIG3.
-                        if (m_chkDrv.CheckDrvEnable(ar_Drv) == 0)
+                        // Rollback runs only when the card is writable. Mode 0 removes every file
+                        // this tool placed, fwupdate.fbn included, and rewrites CONFIG from
+                        // CONFIG3.
+                        if (m_chkDrv.CheckDrvEnable(ar_Drv) == DriveManager.CardStatus.CARD_WRITABLE)
                         {
                             FileDelete(ar_Drv, 0);
                         }
@@ -576,7 +576,7 @@ namespace FAFWUpdateTool
                         Console.WriteLine("UPDATE_CANCEL");
 
                         Console.WriteLine("FileDelete() - Start -");
-                        if (m_chkDrv.CheckDrvEnable(ar_Drv) == 0)
+                        if (m_chkDrv.CheckDrvEnable(ar_Drv) == DriveManager.CardStatus.CARD_WRITABLE)
                         {
                             FileDelete(ar_Drv, 0);
                         }
@@ -639,7 +639,7 @@ namespace FAFWUpdateTool
                         Console.WriteLine("UPDATE_CANCEL");
 
                         Console.WriteLine("FileDelete() - Start -");
-                        if (m_chkDrv.CheckDrvEnable(ar_Drv) == 0)
+                        if (m_chkDrv.CheckDrvEnable(ar_Drv) == DriveManager.CardStatus.CARD_WRITABLE)
                         {
                             FileDelete(ar_Drv, 0);
                         }
@@ -838,7 +838,7 @@ namespace FAFWUpdateTool
 
                         if (retstr != "UPDATE_END") // キャンセル
                         {
-                            if (m_chkDrv.CheckDrvEnable(ar_Drv) == 0)
+                            if (m_chkDrv.CheckDrvEnable(ar_Drv) == DriveManager.CardStatus.CARD_WRITABLE)
                             {
                                 FileDelete(ar_Drv, 2);
                             }
@@ -851,7 +851,7 @@ namespace FAFWUpdateTool
                         }
                         else
                         {
-                            if (m_chkDrv.CheckDrvEnable(ar_Drv) == 0)
+                            if (m_chkDrv.CheckDrvEnable(ar_Drv) == DriveManager.CardStatus.CARD_WRITABLE)
                             {
                                 // 再起動から30秒後にVerチェックを行うの☆
                                 Console.WriteLine("Wait 30[s] -start-");
@@ -928,7 +928,7 @@ namespace FAFWUpdateTool
 
             int remove_no;
             int i;
-            if (m_chkDrv.CheckDrvEnable(drive) == 0)
+            if (m_chkDrv.CheckDrvEnable(drive) == DriveManager.CardStatus.CARD_WRITABLE)
             {
                 // delete files
                 if (delmode < 2)
@@ -1440,7 +1440,7 @@ namespace FAFWUpdateTool
                     }
                     else
                     {
-                        if (m_chkDrv.CheckDrvEnable(drvname) == 0)
+                        if (m_chkDrv.CheckDrvEnable(drvname) == DriveManager.CardStatus.CARD_WRITABLE)
                         {
                             // 再起動から10秒後にVerチェックを行うの☆
                             Console.WriteLine("Wait 10[s] -start-");
