@@ -47,7 +47,7 @@ namespace FAFWUpdateTool
         private char _sdDrvLtr = '\0';
         private long progressMillseconds = 0;
 
-        IntPtr handle2 = (IntPtr)0;
+        IntPtr handle2 = IntPtr.Zero;
         private volatile bool runningReadProcess = false;
         private readonly object m_Lock = new object();
         private System.Threading.Timer m_Timer;
